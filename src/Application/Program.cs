@@ -40,9 +40,9 @@ namespace Application
             {
                 language = Protocol.AppSettings.Instance.language;
             }
-            else if (languages.Contains(Utilities.Localizer.CurrentCultureCode))
+            else if (languages.Contains(Utilities.Localizer.CurrentCultureCode()))
             {
-                language = Utilities.Localizer.CurrentCultureCode;
+                language = Utilities.Localizer.CurrentCultureCode();
             }
             else
             {
@@ -50,7 +50,7 @@ namespace Application
             }
             try
             {
-                Utilities.Localizer.Language.LoadTranslations(Protocol.AppSettings.Instance.TextsPath, language);
+                Utilities.Localizer.Instance().LoadTranslations(Protocol.AppSettings.Instance.TextsPath, language);
                 Protocol.AppSettings.Instance.language = language;
             }
             catch

@@ -78,7 +78,7 @@ namespace Application
 			}
 
 			// all
-			pe.Graphics.DrawRectangle(PrintDocFonts.Pen, rPANEL_WID.X, rPANEL_WID.Y, rPANEL_WID.Width, rPANEL_WID.Height);
+			pe.Graphics.DrawRectangle(PrintDocFonts.PenBasic(), rPANEL_WID.X, rPANEL_WID.Y, rPANEL_WID.Width, rPANEL_WID.Height);
 
 
 			PrinterResolutionX = pe.PageSettings.PrinterResolution.X;
@@ -87,21 +87,21 @@ namespace Application
 			// Graph
 			SampleGraphElement _PanelHSGraph = new SampleGraphElement(Utilities.Localizer.Translate("Print_PanelHdr_Graph"), PrintDocFonts);
 			// Panel headers are two spacing units tall.
-			_PanelHSGraph.HeaderHeight = (int)(spPrintDescent * 2);
+			_PanelHSGraph.TitleHeight = (int)(spPrintDescent * 2);
 			_PanelHSGraph.DrawSamples(pe.Graphics, rPANEL_SSH, Protocol.AppContext.Instance.Samples);
 
 			// Markers
 			Presentation.InfoElement _PanelMarks = new Presentation.InfoElement(Utilities.Localizer.Translate("Print_PanelHdr_Labels"), PrintDocFonts);
-			_PanelMarks.HeaderHeight = (int)(spPrintDescent * 2);
+			_PanelMarks.TitleHeight = (int)(spPrintDescent * 2);
 			_PanelMarks.DrawInfoLabels(pe.Graphics, rPANEL_MKS, Protocol.AppContext.Instance.Samples);
 
 			// Log
 			Graphics.LogTextPanel _PanelLog = new Graphics.LogTextPanel(Utilities.Localizer.Translate("Print_PanelHdr_Log"), PrintDocFonts);
-			_PanelLog.HeaderHeight = (int)(spPrintDescent * 2);
+			_PanelLog.TitleHeight = (int)(spPrintDescent * 2);
 			_PanelLog.DrawText(pe.Graphics, rPANEL_LOG, Protocol.AppContext.Instance.Samples);
 
 			// Sign
-			pe.Graphics.DrawString(FooterText, PrintDocFonts.RegularFont, Brushes.Black, rPANEL_SIGN);
+			pe.Graphics.DrawString(FooterText, PrintDocFonts.FontCluster1(), Brushes.Black, rPANEL_SIGN);
 
 		}
 
@@ -191,7 +191,7 @@ namespace Application
 
 		void drawPanelFrame(SampleSet samples, System.Drawing.Graphics gx, Rectangle rcx)
 		{
-			gx.DrawRectangle(PrintDocFonts.Pen, rcx);
+			gx.DrawRectangle(PrintDocFonts.PenBasic(), rcx);
 		}
 
 

@@ -35,7 +35,7 @@ namespace Application
             graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor;
             graphics.DrawImage(bitmap, area);
             area.Inflate(1, 1);
-            graphics.DrawRectangle(this.Style.Pen, area.X, area.Y, area.Width, area.Height);
+            graphics.DrawRectangle(this.Style.PenBasic(), area.X, area.Y, area.Width, area.Height);
             graphics.InterpolationMode = oldMode;
             bitmap.Dispose();
         }

@@ -596,12 +596,12 @@ namespace Forms {
      global::Graphics.Pair<string, string> language_pair;
      // Each language becomes a menu item whose Tag holds the language key that SetLanguage loads.
      // Repeated calls would add the items again.
-     for(int i=0; i<language.Entries.Count; i++) {
-       language_pair = language.Entries[i];
+     for(int i=0; i<language.Entries().Count; i++) {
+       language_pair = language.Entries()[i];
        TaggedMenuItem<string> language_menu_item = new TaggedMenuItem<string>();
-       language_menu_item.Name = "MenuItem_Settings_Language_" + language_pair.Key;
-       language_menu_item.Text = language_pair.Key;
-       language_menu_item.Tag = language_pair.Key;
+       language_menu_item.Name = "MenuItem_Settings_Language_" + language_pair.Key();
+       language_menu_item.Text = language_pair.Key();
+       language_menu_item.Tag = language_pair.Key();
        language_menu_item.Click += new System.EventHandler(this.LanguageMenuItem_Click);
        
        menuItemSettingsLanguage.DropDownItems.Add(language_menu_item);
@@ -615,7 +615,7 @@ namespace Forms {
    /// </summary>
    private void SetLanguage(string language) {
      global::Protocol.AppSettings.Instance.language = language;
-     global::Utilities.Localizer.Language.LoadTranslations(global::Protocol.AppSettings.Instance.TextsPath, global::Protocol.AppSettings.Instance.language);
+     global::Utilities.Localizer.Instance().LoadTranslations(global::Protocol.AppSettings.Instance.TextsPath, global::Protocol.AppSettings.Instance.language);
      ApplyTranslations();
    }
    
@@ -631,7 +631,7 @@ namespace Forms {
        this.IsMinimized = true;
      }
      else {
-       if (global::Protocol.AppContext.Instance.Engine.IsOpen) {
+       if (global::Protocol.AppContext.Instance.Engine.State() != global::Codec.SerialConnection.ConnectionState.Closed) {
          chronoSamplePanel.RefreshInterval = 1000;
        }
        this.IsMinimized = false;
@@ -664,7 +664,7 @@ namespace Forms {
    private void MenuItemHelpHelp_Click(object sender, System.EventArgs e) {
      // The help file name depends on the current language, relative to the working directory. Any
      // failure to start it is reported as a missing file.
-     string path = "data\\ChronoportHelp-" + global::Protocol.AppSettings.Instance.language + ".chm";
+     string path = "Data/ChronoportHelp-" + global::Protocol.AppSettings.Instance.language + ".chm";
      
      try {
        System.Diagnostics.Process.Start(path);
@@ -716,7 +716,7 @@ namespace Forms {
    }
    
    private void ProcessFrame(object sender, global::Codec.SerialConnection.DataReceivedEventArgs e) {
-     switch(e.Data.Type) {
+     switch(e.Data.Type()) {
        case global::Protocol.Frame.FrameType.BeatError:
          // Every frame type except Text and Graphics carries its value in a TextFrame. The value
          // is stored in the sample set first so it can be saved and restored by PopulateAppData.
@@ -799,7 +799,7 @@ namespace Forms {
      
      // The footer is rebuilt with the current date and time right before every print action, so
      // each printout is stamped when it is made.
-     global::Protocol.AppContext.Instance.Analyzer.Footer = string.Format(
+     global::Protocol.AppContext.Instance.Analyzer.FooterText = string.Format(
        global::Utilities.Localizer.Translate("Print_Footer"), 
        System.DateTime.Now.ToShortDateString(), 
        System.DateTime.Now.ToShortTimeString());
@@ -811,7 +811,7 @@ namespace Forms {
    private void MenuItemFilePrintPreview_Click(object sender, System.EventArgs e) {
      System.Windows.Forms.PrintPreviewDialog dialog = new System.Windows.Forms.PrintPreviewDialog();
 
-     global::Protocol.AppContext.Instance.Analyzer.Footer = string.Format(
+     global::Protocol.AppContext.Instance.Analyzer.FooterText = string.Format(
        global::Utilities.Localizer.Translate("Print_Footer"), 
        System.DateTime.Now.ToShortDateString(), 
        System.DateTime.Now.ToShortTimeString());
@@ -822,7 +822,7 @@ namespace Forms {
    
    private void MenuItemFilePrint_Click(object sender, System.EventArgs e) {
 
-     global::Protocol.AppContext.Instance.Analyzer.Footer = string.Format(
+     global::Protocol.AppContext.Instance.Analyzer.FooterText = string.Format(
        global::Utilities.Localizer.Translate("Print_Footer"), 
        System.DateTime.Now.ToShortDateString(), 
        System.DateTime.Now.ToShortTimeString());
@@ -928,13 +928,13 @@ namespace Forms {
          global::Utilities.Localizer.Translate("ERR_Unspecified_Com_Port"), global::Protocol.AppSettings.Instance.comPort));
      }
      else {
-       if (global::Protocol.AppContext.Instance.Engine.State == global::Codec.ConnectionState.Unavailable) {
-         global::Protocol.AppContext.Instance.Engine.PortName = global::Protocol.AppSettings.Instance.comPort;
+       if (global::Protocol.AppContext.Instance.Engine.State() == global::Codec.SerialConnection.ConnectionState.Closed) {
+         global::Protocol.AppContext.Instance.Engine.PortName(global::Protocol.AppSettings.Instance.comPort);
          global::Protocol.AppContext.Instance.Engine.Open2();
        }
        
        // The state is checked again after Open2 to find out whether opening succeeded.
-       if (global::Protocol.AppContext.Instance.Engine.State == global::Codec.ConnectionState.Unavailable) {
+       if (global::Protocol.AppContext.Instance.Engine.State() == global::Codec.SerialConnection.ConnectionState.Closed) {
          global::Utilities.Checksums.ShowMessage(string.Format(global::Utilities.Localizer.Translate("ERR_Cannot_open_port"), global::Protocol.AppSettings.Instance.comPort));
          return;
        }
@@ -954,7 +954,7 @@ namespace Forms {
    private void StopMeasurement() {
      buttonStop.Enabled = false;
      
-     if (global::Protocol.AppContext.Instance.Engine.State != global::Codec.ConnectionState.Unavailable) {
+     if (global::Protocol.AppContext.Instance.Engine.State() != global::Codec.SerialConnection.ConnectionState.Closed) {
        System.Threading.Thread t = new System.Threading.Thread(new System.Threading.ThreadStart(global::Protocol.AppContext.Instance.Engine.Close));
        t.Name = "COM disconnect thread";
        t.IsBackground = true;

@@ -86,10 +86,10 @@ namespace Forms
         /// </summary>
         void SplashForm_Shown(object sender, EventArgs e)
         {
-            string path = "Data\\Splash-" + Protocol.AppSettings.Instance.language + ".bmp";
+            string path = "Data/Splash-" + Protocol.AppSettings.Instance.language + ".bmp";
             if (!File.Exists(path))
             {
-                path = "Data\\Splash-en.bmp";
+                path = "Data/Splash-en.bmp";
             }
             // Without any image there is nothing to show, so the timer is stopped and the form
             // closes instead of sitting empty for 3 seconds.

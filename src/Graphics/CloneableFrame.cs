@@ -19,7 +19,7 @@ namespace Graphics
 
             CloneableFrame frame = new CloneableFrame();
             queue.Dequeue();
-            frame.Type = Codec.ByteConverter<Protocol.Frame.FrameType>.FromByte(queue.Dequeue());
+            frame.Type(Codec.ByteConverter<Protocol.Frame.FrameType>.FromByte(queue.Dequeue()));
             for (int i = 0; i < PayloadLength; i++)
             {
                 frame.data[i] = queue.Dequeue();

@@ -22,10 +22,10 @@ namespace Graphics
 		{
 			base.Draw(gx, rcx);
 
-			float kf1 = Style.ItalicFont.GetHeight(gx) * 1.2f;        // Font height
+			float kf1 = Style.FontException().GetHeight(gx) * 1.2f;        // Font height
 			
 			RectangleF rc = rcx;
-			rc.Y += base.HeaderHeight;
+			rc.Y += base.TitleHeight;
 			rc.Height = (int)(kf1 + 0.5f);	
 			
 			int offset = 0;
@@ -53,7 +53,7 @@ namespace Graphics
                         P1 = P.Substring(offset);
                     }
 
-                    gx.DrawString(P1, Style.ItalicFont, Brushes.Black, rc);
+                    gx.DrawString(P1, Style.FontException(), Brushes.Black, rc);
                     rc.Y += rc.Height;
                     // Skips the two CRLF characters. When idx is -1 the loop ends, so this value
                     // is not used.

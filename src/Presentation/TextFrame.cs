@@ -32,7 +32,7 @@ namespace Presentation
             }
             TextFrame frame = new TextFrame();
             queue.Dequeue();
-            frame.Type = Codec.ByteConverter<Protocol.Frame.FrameType>.FromByte(queue.Dequeue());
+            frame.Type(Codec.ByteConverter<Protocol.Frame.FrameType>.FromByte(queue.Dequeue()));
             // For example, length 12 gives 7 text bytes.
             int textLength = length - Codec.Checksum.IntFive;
             byte[] textBytes = new byte[textLength];

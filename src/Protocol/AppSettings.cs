@@ -7,7 +7,7 @@ namespace Protocol
 {
     class AppSettings
     {
-		public readonly string TextsPath = "Data\\Texts.xml";
+		public readonly string TextsPath = "Data/Texts.xml";
 		public readonly string RegistryPath = "Software\\Eltetor\\Chronoport";
         
         public string comPort = "";

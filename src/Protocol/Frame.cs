@@ -68,7 +68,7 @@ namespace Protocol
 
 			int packet_type = it.Current;
 
-			FrameType t = Enum<FrameType>.ToEnum( packet_type );
+			FrameType t = ByteConverter<FrameType>.FromByte( (byte)packet_type );
 			
             switch( t )
 			{

@@ -85,7 +85,7 @@ namespace Utilities
             shadow.Offset(this.ShadowOffset, this.ShadowOffset);
             graphics.FillRectangle(System.Drawing.Brushes.Black, shadow);
             graphics.FillRectangle(System.Drawing.Brushes.White, rect);
-            graphics.DrawRectangle(Style.Pen, rect.X, rect.Y, rect.Width, rect.Height);
+            graphics.DrawRectangle(Style.PenBasic(), rect.X, rect.Y, rect.Width, rect.Height);
             // The clip is set to the box so the title cannot spill outside it, then restored at
             // the end.
             RectangleF oldClip = graphics.ClipBounds;
@@ -94,17 +94,17 @@ namespace Utilities
             RectangleF titleRect = this.Bounds;
             // Title height is 1.2 times the bold-italic line height, truncated; for example, a
             // 15.0 line height gives 18.
-            titleRect.Height = (int)(Style.BoldItalicFont.GetHeight(graphics) * 1.2f);
+            titleRect.Height = (int)(Style.FontMain().GetHeight(graphics) * 1.2f);
             if (titleRect.Height < this.TitleHeight)
             {
                 titleRect.Height = this.TitleHeight;
             }
-            graphics.DrawRectangle(Style.Pen, titleRect.X, titleRect.Y, titleRect.Width, titleRect.Height);
+            graphics.DrawRectangle(Style.PenBasic(), titleRect.X, titleRect.Y, titleRect.Width, titleRect.Height);
 
             StringFormat format = new StringFormat();
             format.Alignment = StringAlignment.Center;
             format.LineAlignment = StringAlignment.Center;
-            graphics.DrawString(this.Title, Style.BoldItalicFont, this.Style.Brush, titleRect, format);
+            graphics.DrawString(this.Title, Style.FontMain(), this.Style.BrushBg(), titleRect, format);
             // cleanup
             graphics.SetClip(oldClip);
         }
