@@ -368,9 +368,9 @@ namespace Codec
 
                     if( dataReceived != null )
                     {
-                        // Handlers receive a shallow copy, and the same args object is reused for
-                        // every frame, so handlers must not keep it.
-                        args.Data = (Frame)frame.Clone();
+                        // Handlers receive a shallow copy in args of its own, so a handler may keep
+                        // it, as MainForm does when it queues the frame for the GUI thread.
+                        args = new DataReceivedEventArgs( (Frame)frame.Clone() );
                         dataReceived( this, args );
                     }
                     frame = null;
