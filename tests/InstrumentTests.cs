@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+namespace Chronoport.Tests
+{
+    /// <summary>
+    /// Runs against the instrument stand-in (stubs/instrument.py); Mono opens its pseudo-terminal
+    /// with stubs/ptyioctl.so preloaded, as the README's test command does.
+    /// </summary>
+    public class InstrumentTests : IDisposable
+    {
+        const string PortName = "/dev/ttyUSB7";
+        readonly Process instrument;
+
+        public InstrumentTests()
+        {
+            string script = Path.Combine(LocalizationTests.SourceFolder(), "stubs", "instrument.py");
+            this.instrument = Process.Start(new ProcessStartInfo("python3", "\"" + script + "\" --port " + PortName) { UseShellExecute = false });
+            for (int i = 0; i < 100 && !File.Exists(PortName); i++)
+            {
+                Thread.Sleep(50);
+            }
+            Assert.True(File.Exists(PortName));
+        }
+
+        public void Dispose()
+        {
+            // SIGTERM lets the stand-in remove its link.
+            Process.Start("kill", this.instrument.Id.ToString()).WaitForExit();
+            this.instrument.WaitForExit();
+        }
+
+        [Fact]
+        public void PortScannerFindsTheInstrumentAndNoneWhereThereIsNone()
+        {
+            Graphics.PortScanner scanner = new Graphics.PortScanner();
+
+            Assert.True(scanner.TestPort(PortName, 100));
+            Assert.False(scanner.TestPort("/dev/ttyUSB8", 100));
+            Assert.Equal(PortName, scanner.FindPort(100));
+        }
+
+        [Fact]
+        public void MeasurementReceivesEveryFrameKindAndClosesCleanly()
+        {
+            HashSet<Protocol.Frame.FrameType> kinds = new HashSet<Protocol.Frame.FrameType>();
+            List<string> log = new List<string>();
+            bool closed = false;
+            Codec.SerialConnection connection = new Codec.SerialConnection();
+            connection.PortName(PortName);
+            connection.AddDataReceivedHandler(delegate(Codec.SerialConnection sender, Codec.SerialConnection.DataReceivedEventArgs e)
+            {
+                lock (kinds)
+                {
+                    kinds.Add(e.Data.Type());
+                    if (e.Data.Type() == Protocol.Frame.FrameType.Text)
+                    {
+                        log.Add(((Presentation.TextFrame)e.Data).Text2);
+                    }
+                }
+            });
+            connection.AddClosedHandler(delegate { closed = true; });
+
+            // A port that does not open would stop the run at Open2's message box.
+            Assert.True(new Graphics.PortScanner().TestPort(PortName, 100));
+            connection.Open2();
+            for (int i = 0; i < 100 && kinds.Count < 9; i++)
+            {
+                Thread.Sleep(50);
+            }
+            Assert.True(connection.IsConnected());
+            connection.Close();
+
+            Assert.Equal(9, kinds.Count);
+            Assert.Contains(log, text => text.StartsWith("\u0002"));
+            Assert.Equal(Codec.SerialConnection.ConnectionState.Closed, connection.State());
+            Assert.True(closed);
+        }
+    }
+}
