@@ -667,7 +667,12 @@ namespace Forms {
      string path = "Data/ChronoportHelp-" + global::Protocol.AppSettings.Instance.language + ".chm";
      
      try {
-       System.Diagnostics.Process.Start(path);
+       // Mono's shell execute on Linux never hands a document on to xdg-open, so there the viewer
+       // is started through xdg-open itself.
+       if (System.Environment.OSVersion.Platform == System.PlatformID.Unix && System.IO.File.Exists(path))
+         System.Diagnostics.Process.Start("xdg-open", path);
+       else
+         System.Diagnostics.Process.Start(path);
      }
      catch {
        string message = string.Format(global::Utilities.Localizer.Translate("ERR_Missing_file"), path);
