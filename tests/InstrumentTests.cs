@@ -45,6 +45,26 @@ namespace Chronoport.Tests
         }
 
         [Fact]
+        public void MonitorSearchesThenReportsTheInstrumentsPort()
+        {
+            List<Utilities.PortMonitor.PortStatusEventArgs> states = new List<Utilities.PortMonitor.PortStatusEventArgs>();
+            Utilities.PortMonitor monitor = new Utilities.PortMonitor();
+            monitor.StatusChanged += delegate(Utilities.PortMonitor sender, Utilities.PortMonitor.PortStatusEventArgs e) { states.Add(e); };
+
+            monitor.Start();
+            for (int i = 0; i < 100 && monitor.State != Utilities.PortMonitor.PortState.Connected; i++)
+            {
+                Thread.Sleep(50);
+            }
+            monitor.Stop();
+
+            Assert.Equal(Utilities.PortMonitor.PortState.Searching, states[0].State);
+            Assert.Equal(Utilities.PortMonitor.PortState.Connected, states[1].State);
+            Assert.Equal(PortName, states[1].PortName);
+            Assert.Equal(Utilities.PortMonitor.PortState.Disabled, states[states.Count - 1].State);
+        }
+
+        [Fact]
         public void MeasurementReceivesEveryFrameKindAndClosesCleanly()
         {
             HashSet<Protocol.Frame.FrameType> kinds = new HashSet<Protocol.Frame.FrameType>();
