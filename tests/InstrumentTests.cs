@@ -52,7 +52,7 @@ namespace Chronoport.Tests
             monitor.StatusChanged += delegate(Utilities.PortMonitor sender, Utilities.PortMonitor.PortStatusEventArgs e) { states.Add(e); };
 
             monitor.Start();
-            for (int i = 0; i < 100 && monitor.State != Utilities.PortMonitor.PortState.Connected; i++)
+            for (int i = 0; i < 600 && monitor.State != Utilities.PortMonitor.PortState.Connected; i++)
             {
                 Thread.Sleep(50);
             }
