@@ -84,5 +84,23 @@ namespace Chronoport.Tests
                 Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(4, 63).ToArgb());
             }
         }
+
+        [Fact]
+        public void RenderRangeDrawsTheLastColumnAndRow()
+        {
+            // Another pixel format is locked through a copy only as large as the locked area.
+            using (Bitmap bitmap = new Bitmap(2, 64, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+            {
+                using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+                {
+                    graphics.Clear(Color.Red);
+                }
+                Presentation.BitmapRenderer.RenderRange(bitmap, Application.SampleSet.CreateBitPatterns(), 0, 2);
+
+                Assert.Equal(Black, bitmap.GetPixel(1, 2).ToArgb());
+                Assert.Equal(White, bitmap.GetPixel(1, 63).ToArgb());
+                Assert.Equal(White, bitmap.GetPixel(0, 63).ToArgb());
+            }
+        }
     }
 }

@@ -65,6 +65,35 @@ namespace Chronoport.Tests
         }
 
         [Fact]
+        public void MonitorStoppedAtOnceOrDuringTheSavedPortTestStaysStopped()
+        {
+            Utilities.PortMonitor monitor = new Utilities.PortMonitor();
+            string saved = Protocol.AppSettings.Instance.comPort;
+            Protocol.AppSettings.Instance.comPort = PortName;
+            try
+            {
+                // Stopped right after Start, then while the saved port is being tested.
+                foreach (bool waitForSearch in new[] { false, true })
+                {
+                    monitor.Start();
+                    for (int i = 0; waitForSearch && i < 100 && monitor.State != Utilities.PortMonitor.PortState.Searching; i++)
+                    {
+                        Thread.Sleep(10);
+                    }
+                    Thread stopper = new Thread(monitor.Stop) { IsBackground = true };
+                    stopper.Start();
+                    Assert.True(stopper.Join(10000));
+                    Thread.Sleep(300);
+                    Assert.Equal(Utilities.PortMonitor.PortState.Disabled, monitor.State);
+                }
+            }
+            finally
+            {
+                Protocol.AppSettings.Instance.comPort = saved;
+            }
+        }
+
+        [Fact]
         public void MeasurementReceivesEveryFrameKindAndClosesCleanly()
         {
             HashSet<Protocol.Frame.FrameType> kinds = new HashSet<Protocol.Frame.FrameType>();
@@ -99,6 +128,47 @@ namespace Chronoport.Tests
             Assert.Contains(log, text => text.StartsWith("\u0002"));
             Assert.Equal(Codec.SerialConnection.ConnectionState.Closed, connection.State());
             Assert.True(closed);
+
+            // Disposed while measuring: the threads stop and the port closes first.
+            closed = false;
+            connection.Open2();
+            for (int i = 0; i < 100 && !connection.IsConnected(); i++)
+            {
+                Thread.Sleep(50);
+            }
+            connection.Dispose();
+            Thread.Sleep(500);
+            Assert.True(closed);
+        }
+
+        [Fact]
+        public void CloseEndsWhenTheInstrumentFallsSilentInsideAFrame()
+        {
+            // A device that answers the start command with the first bytes of a frame, then waits.
+            const string cutPort = "/dev/ttyUSB9";
+            string script = "import os, pty, signal, sys, tty\n" +
+                "signal.signal(signal.SIGTERM, lambda *a: sys.exit(0))\n" +
+                "m, s = pty.openpty(); tty.setraw(s); os.symlink(os.ttyname(s), '" + cutPort + "')\n" +
+                "try:\n    os.read(m, 1); os.write(m, b'\\xfe\\x01+1'); os.read(m, 1); os.read(m, 1)\n" +
+                "finally:\n    os.unlink('" + cutPort + "')\n";
+            Process device = Process.Start(new ProcessStartInfo("python3", "-c \"" + script + "\"") { UseShellExecute = false });
+            for (int i = 0; i < 100 && !File.Exists(cutPort); i++)
+            {
+                Thread.Sleep(50);
+            }
+            Codec.SerialConnection connection = new Codec.SerialConnection();
+            connection.PortName(cutPort);
+            connection.Open2();
+            Thread.Sleep(300);
+
+            Thread closer = new Thread(connection.Close) { IsBackground = true };
+            closer.Start();
+            bool ended = closer.Join(5000);
+            Process.Start("kill", device.Id.ToString()).WaitForExit();
+            device.WaitForExit();
+
+            Assert.True(ended);
+            Assert.Equal(Codec.SerialConnection.ConnectionState.Closed, connection.State());
         }
     }
 }

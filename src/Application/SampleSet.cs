@@ -96,7 +96,7 @@ namespace Application
         public void Load(string path)
         {
             SampleSet loaded = new SampleSet();
-            using (BinaryReader reader = new BinaryReader(File.Open(path, FileMode.Open), Encoding.UTF8))
+            using (BinaryReader reader = new BinaryReader(File.Open(path, FileMode.Open, FileAccess.Read), Encoding.UTF8))
             {
                 for (int i = 0; i < 4; i++)
                 {

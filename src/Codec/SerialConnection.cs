@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;
+using System.Linq;
 using System.Threading;
 
 using Protocol;
@@ -60,10 +61,10 @@ namespace Codec
         private Queue<byte> sendQueue = new Queue<byte>();
         private readonly int writeTimeout = 100;
         /// <summary>
-        /// -1 means an infinite timeout: once a frame has started, reads wait until the rest
-        /// arrives.
+        /// Once a frame has started, reads wait up to 500 ms for the rest, so a frame cut short
+        /// cannot hold the read thread.
         /// </summary>
-        private readonly int blockingReadTimeout = -1;
+        private readonly int blockingReadTimeout = 500;
         private int baudRate = 115200;
         #endregion
 
@@ -144,8 +145,8 @@ namespace Codec
 
         ~SerialConnection()
         {
-            // The finalizer passes through Dispose, which disposes the port from the finalizer
-            // thread as well.
+            // The finalizer passes through Dispose, which closes and disposes the port from the
+            // finalizer thread as well.
             Dispose();
         }
 
@@ -161,6 +162,8 @@ namespace Codec
             {
                 if( disposing )
                 {
+                    // The threads stop before the port they read and write goes away.
+                    Close();
                     port.Dispose();
                 }
                 disposed = true;
@@ -249,8 +252,8 @@ namespace Codec
 
             running = false;
 
-            // Join can take up to about 500 ms while the reader waits for a frame start. While it
-            // is reading inside a frame with the infinite timeout, it can block indefinitely.
+            // Join can take up to about 500 ms while the reader waits for a frame start or for the
+            // rest of a frame.
             readThread.Join();
             readThread = null;
             writeThread.Join();
@@ -356,8 +359,8 @@ namespace Codec
                 }
                 catch( TimeoutException )
                 {
-                    // Only reachable if the read timeout is changed from infinite; whatever was
-                    // collected is parsed once and then thrown away.
+                    // A frame cut short: whatever was collected is parsed once and then thrown
+                    // away.
                     frame = Frame.Parse( buffer );
                     buffer.Clear();
                 }
@@ -404,9 +407,14 @@ namespace Codec
                                 int count = sendQueue.Count > 16 ? 16 : sendQueue.Count;
                                 for( int i = 0; i < count; i++ )
                                 {
-                                    chunk[i] = sendQueue.Dequeue();
+                                    chunk[i] = sendQueue.ElementAt( i );
                                 }
                                 port.Write( chunk, 0, count );
+                                // Dequeued once written, so a write that times out keeps them.
+                                for( int i = 0; i < count; i++ )
+                                {
+                                    sendQueue.Dequeue();
+                                }
                             }
                         }
                     }

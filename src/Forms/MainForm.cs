@@ -647,6 +647,7 @@ namespace Forms {
      AboutForm form = new AboutForm();
      form.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
      form.ShowDialog();
+     form.Dispose();
    }
    
    private void MenuItemFileExit_Click(object sender, System.EventArgs e) {
@@ -823,6 +824,7 @@ namespace Forms {
 
      dialog.Document = global::Protocol.AppContext.Instance.Analyzer.Document;
      dialog.ShowDialog();
+     dialog.Dispose();
    }
    
    private void MenuItemFilePrint_Click(object sender, System.EventArgs e) {
@@ -892,6 +894,10 @@ namespace Forms {
    }
    
    private void MainForm_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e) {
+     // The engine and the monitor outlive the form, so its handlers are detached from them.
+     global::Protocol.AppContext.Instance.Engine.RemoveDataReceivedHandler(new global::Codec.SerialConnection.DataReceivedHandler(OnDataReceived));
+     global::Protocol.AppContext.Instance.Engine.RemoveClosedHandler(new global::Codec.SerialConnection.PortEventHandler(OnConnectionClosed));
+     global::Protocol.AppContext.Instance.Monitor.StatusChanged -= new global::Utilities.PortMonitor.PortStatusHandler(OnPortStatusChanged);
      global::Protocol.AppSettings.Instance.Save();
    }
    
@@ -920,7 +926,8 @@ namespace Forms {
    
    /// <summary>
    /// Monitoring stops before the port is opened, so the monitor and the measurement never hold the
-   /// port at the same time. The samples are cleared even if the port then fails to open.
+   /// port at the same time. The samples are cleared even if the port then fails to open; monitoring
+   /// then starts again.
    /// </summary>
    private void StartMeasurement() {
      StopMonitoring();
@@ -931,6 +938,7 @@ namespace Forms {
      if (global::Protocol.AppSettings.Instance.comPort == "") {
        System.Windows.Forms.MessageBox.Show(string.Format(
          global::Utilities.Localizer.Translate("ERR_Unspecified_Com_Port"), global::Protocol.AppSettings.Instance.comPort));
+       StartMonitoring();
      }
      else {
        if (global::Protocol.AppContext.Instance.Engine.State() == global::Codec.SerialConnection.ConnectionState.Closed) {
@@ -941,6 +949,7 @@ namespace Forms {
        // The state is checked again after Open2 to find out whether opening succeeded.
        if (global::Protocol.AppContext.Instance.Engine.State() == global::Codec.SerialConnection.ConnectionState.Closed) {
          global::Utilities.Checksums.ShowMessage(string.Format(global::Utilities.Localizer.Translate("ERR_Cannot_open_port"), global::Protocol.AppSettings.Instance.comPort));
+         StartMonitoring();
          return;
        }
       

@@ -21,6 +21,11 @@ namespace Forms
             {
                 components.Dispose();
             }
+            // The picture box does not dispose the image it shows.
+            if (disposing && this.pictureBox.Image != null)
+            {
+                this.pictureBox.Image.Dispose();
+            }
             base.Dispose(disposing);
         }
 

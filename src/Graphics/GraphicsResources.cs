@@ -4,7 +4,8 @@ using System.Drawing;
 namespace Graphics
 {
 	/// <summary>
-	/// Owns the fonts, pen and brushes used for drawing. Every Set call creates a new GDI+ object.
+	/// Owns the fonts, pen and brushes used for drawing. Every Set call creates a new GDI+ object
+	/// and disposes the one it replaces.
 	/// </summary>
 	class GraphicsResources : IDisposable
 	{
@@ -29,6 +30,7 @@ namespace Graphics
         }
         private void FontCluster1( Font value )
         {
+            fcluster1?.Dispose();
             fcluster1 = value;
         }
         public Font FontCluster2()
@@ -37,6 +39,7 @@ namespace Graphics
         }
         private void FontCluster2( Font value )
         {
+            fcluster2?.Dispose();
             fcluster2 = value;
         }
         public Font FontException()
@@ -45,6 +48,7 @@ namespace Graphics
         }
         private void FontException( Font value )
         { 
+            fexception?.Dispose();
             fexception = value;
         }
         public Font FontMain()
@@ -53,6 +57,7 @@ namespace Graphics
         }
         private void FontMain( Font value )
         {
+            fmain?.Dispose();
             fmain = value;
         }
         public Pen PenBasic()
@@ -61,6 +66,7 @@ namespace Graphics
         }
         private void PenBasic( Pen value )
         {
+            penbasic?.Dispose();
             penbasic = value;
         }
         public Brush BrushBg()
@@ -69,6 +75,7 @@ namespace Graphics
         }
         private void BrushBg( Brush value )
         {
+            brushbg?.Dispose();
             brushbg = value;
         }
         public Brush BrushFg()
@@ -77,23 +84,26 @@ namespace Graphics
         }
         private void BrushFg( Brush value )
         {
+            brushfg?.Dispose();
             brushfg = value;
         }
         #endregion
 
 
         /// <summary>
-        /// Fonts or pens not yet set are null here and throw. FontMain and both brushes are never
-        /// disposed by this method.
+        /// Disposes every font, the pen and both brushes that have been set.
         /// </summary>
         public void ReleaseResources( bool disposing )
         {
             if (!this.disposed)
             {
-                (this.FontCluster1()).Dispose();
-                (this.FontCluster2()).Dispose();
-                (this.FontException()).Dispose();
-                (this.PenBasic()).Dispose();
+                (this.FontCluster1())?.Dispose();
+                (this.FontCluster2())?.Dispose();
+                (this.FontException())?.Dispose();
+                (this.FontMain())?.Dispose();
+                (this.PenBasic())?.Dispose();
+                (this.BrushBg())?.Dispose();
+                (this.BrushFg())?.Dispose();
             }
             // Set even when nothing was released, so a second call never disposes again.
             this.disposed = true;
@@ -109,9 +119,6 @@ namespace Graphics
         {
             SetRegularFont( family, size, FontStyle.Regular );
         }
-        /// <summary>
-        /// Calling this again replaces the font without disposing the previous one.
-        /// </summary>
         public void SetRegularFont( string family, int size, FontStyle style )
         {
             FontCluster1( new Font( family, size, style ) );
@@ -119,9 +126,7 @@ namespace Graphics
 
         public void SetBoldFont( string family, int size )
         {
-            // Passes Regular, so the bold font is only bold if the style overload is used; the
-            // italic and bold-italic setters behave the same.
-            SetBoldFont( family, size, FontStyle.Regular );
+            SetBoldFont( family, size, FontStyle.Bold );
         }
         public void SetBoldFont( string family, int size, FontStyle style )
         {
@@ -130,7 +135,7 @@ namespace Graphics
 
         public void SetItalicFont( string family, int size )
         {
-            SetItalicFont( family, size, FontStyle.Regular );
+            SetItalicFont( family, size, FontStyle.Italic );
         }
         public void SetItalicFont( string family, int size, FontStyle style )
         {
@@ -139,7 +144,7 @@ namespace Graphics
 
         public void SetBoldItalicFont( string family, int size )
         {
-            SetBoldItalicFont( family, size, FontStyle.Regular );
+            SetBoldItalicFont( family, size, FontStyle.Bold | FontStyle.Italic );
         }
         public void SetBoldItalicFont( string family, int size, FontStyle style )
         {

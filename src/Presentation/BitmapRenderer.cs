@@ -38,8 +38,8 @@ namespace Presentation
             {
                 step = 1.0f;
             }
-            // The locked area is one pixel smaller than the bitmap in each direction.
-            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width - 1, bitmap.Height - 1), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            // The whole bitmap is locked, as every column and row may be drawn.
+            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
             int rowsPerBit = bitmap.Height / (8 * samples.Blocks[0].bytes.Length);
             for (int column = 0; column < columns; column++)
             {

@@ -82,6 +82,7 @@ namespace Presentation
                 labelRect.X += rect.Width / 4;
                 graphics.DrawString(value, this.Style.FontCluster2(), System.Drawing.Brushes.Black, labelRect, format);
             }
+            format.Dispose();
         }
     }
 }

@@ -87,7 +87,7 @@ namespace Protocol
 				RegKey.SetValue("Language", language);
 			}
 
-			return false;
+			return true;
         }
     }
 }

@@ -106,6 +106,7 @@ namespace Utilities
             format.LineAlignment = StringAlignment.Center;
             graphics.DrawString(this.Title, Style.FontMain(), this.Style.BrushBg(), titleRect, format);
             // cleanup
+            format.Dispose();
             graphics.SetClip(oldClip);
         }
     }

@@ -64,6 +64,9 @@ namespace Utilities
         
 		private Logger( Stream flux )
 		{
+			// The stream is closed through streamwriter alone, so it is still open when the
+			// finalizer below flushes into it.
+			GC.SuppressFinalize( flux );
 			streamwriter = new StreamWriter( flux );
 			this.AutoFlush( true );
 		}

@@ -150,13 +150,13 @@ namespace Utilities
         }
 
         /// <summary>
-        /// Blocks until the loop sets Disabled, polling every 100 ms, which can take up to a full
-        /// port test plus a second.
+        /// Blocks until the monitor thread has set Disabled and ended, polling every 100 ms, which
+        /// can take up to a full port test plus a second.
         /// </summary>
         public void Stop()
         {
             this.Running = false;
-            while (this.State != PortState.Disabled)
+            while (monitorThread != null && monitorThread.IsAlive)
             {
                 System.Threading.Thread.Sleep(100);
             }
@@ -179,7 +179,6 @@ namespace Utilities
         void MonitorLoop(string savedPort)
         {
             this.PortName = "";
-            this.Running = true;
             Graphics.PortScanner scanner = new Graphics.PortScanner();
             this.SetState(PortState.Searching, "");
             if (savedPort != null && savedPort != "")
@@ -190,8 +189,6 @@ namespace Utilities
                     this.SetState(PortState.Connected, this.PortName);
                 }
             }
-            // Running is set again, so a Stop called during the first port test is lost.
-            this.Running = true;
             while (this.Running)
             {
                 if (this.State == PortState.Searching)
