@@ -137,7 +137,6 @@ namespace Chronoport.Tests
                 Thread.Sleep(50);
             }
             connection.Dispose();
-            Thread.Sleep(500);
             Assert.True(closed);
         }
 
