@@ -75,7 +75,7 @@ namespace Chronoport.Tests
         public void GraphicsFrameWithAWrongByteAfterItsPayloadIsRefused()
         {
             // Nine payload bytes, the eighth an 0xFF: the frame checks out, but the ninth byte
-            // stands where a graphics frame has its end byte.
+            // stands where a graphics frame has its end byte. The refused frame stays in the queue.
             byte[] payload = { 1, 2, 3, 4, 5, 6, 7, 0xFF, 9 };
             List<byte> bytes = new List<byte> { 0xFE, 0 };
             bytes.AddRange(payload);
@@ -89,6 +89,7 @@ namespace Chronoport.Tests
             Assert.Equal(13, Protocol.Frame.GetFrameLength(queue));
 
             Assert.Null(Protocol.Frame.Parse(queue));
+            Assert.Equal(bytes, queue);
         }
 
         [Fact]

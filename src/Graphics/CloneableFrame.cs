@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Graphics
 {
@@ -11,8 +12,9 @@ namespace Graphics
     {
         public static CloneableFrame Parse(Queue<byte> queue, int length)
         {
-            // Null means not a frame of this kind; nothing has been dequeued yet at this point.
-            if (length != FrameLength || GetFrameLength(queue) == 0)
+            // Null means not a frame of this kind, also when the byte after the payload is not the
+            // end byte; nothing is dequeued then.
+            if (length != FrameLength || GetFrameLength(queue) == 0 || queue.ElementAt(2 + PayloadLength) != Codec.Checksum.ByteMax)
             {
                 return null;
             }
@@ -23,13 +25,6 @@ namespace Graphics
             for (int i = 0; i < PayloadLength; i++)
             {
                 frame.data[i] = queue.Dequeue();
-            }
-
-            // When the byte after the payload is wrong, null is returned, but 10 bytes are already
-            // consumed.
-            if (queue.Peek() != Codec.Checksum.ByteMax)
-            {
-                return null;
             }
             queue.Dequeue();
             queue.Dequeue();
