@@ -12,12 +12,12 @@ namespace Codec
         public static readonly byte ByteTen = 10; // 0x0A
 
         public static readonly byte ByteZero = 0;   // 0x00
-        public static readonly byte ByteMaxLessOne = 254;  // 0xFE
-        public static readonly byte ByteMax = 255; // 0xFF
+        public static readonly byte FrameStart = 254;  // 0xFE
+        public static readonly byte FrameEnd = 255; // 0xFF
         public static readonly byte ChecksumSeed = 85;  // 0x55
-        public static readonly byte ByteFiftyOne = 51;    // 0x33
-        public static readonly int IntFive = 5;
-        public static readonly byte ByteTwoAlt = 2;
+        public static readonly byte StopCommand = 51;    // 0x33
+        public static readonly int FrameOverhead = 5;
+        public static readonly byte ClearScreen = 2;
 
         /// <summary>
         /// XOR of size bytes starting at offset, seeded with 0x55. A size of zero returns 0x55, and

@@ -280,7 +280,7 @@ namespace Codec
                         sendQueue.Enqueue( Checksum.ChecksumSeed );
                         break;
                     case SerialCommand.Stop:
-                        sendQueue.Enqueue( Checksum.ByteFiftyOne );
+                        sendQueue.Enqueue( Checksum.StopCommand );
                         break;
                 }
             }
@@ -316,7 +316,7 @@ namespace Codec
                         value = 0;
                     }
                 }
-                while( value != Checksum.ByteMaxLessOne && running );
+                while( value != Checksum.FrameStart && running );
 
                 if( !running )
                 {
@@ -338,7 +338,7 @@ namespace Codec
                         // end byte, followed by the length and checksum bytes.
                         buffer.Enqueue( value );
                     }
-                    while( value != Checksum.ByteMax );
+                    while( value != Checksum.FrameEnd );
 
                     buffer.Enqueue( (byte)port.ReadByte() );
                     buffer.Enqueue( (byte)port.ReadByte() );
@@ -350,7 +350,7 @@ namespace Codec
                     if( frame == null )
                     {
                         // drop the invalid frame
-                        while( buffer.Dequeue() != Checksum.ByteMax )
+                        while( buffer.Dequeue() != Checksum.FrameEnd )
                         {
                         }
                         buffer.Dequeue();

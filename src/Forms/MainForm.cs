@@ -774,7 +774,7 @@ namespace Forms {
      // Everything up to and including it is dropped and the log is cleared. For "ab<m>cd" the log
      // is cleared and "cd" is appended. With no marker, starting_index is -1, nothing is cleared,
      // and Substring(0) keeps the whole text.
-     int starting_index = text.LastIndexOf((char)global::Codec.Checksum.ByteTwoAlt);
+     int starting_index = text.LastIndexOf((char)global::Codec.Checksum.ClearScreen);
      
      if (starting_index != -1)
        logTextBox.Clear();

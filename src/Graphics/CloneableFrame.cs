@@ -14,7 +14,7 @@ namespace Graphics
         {
             // Null means not a frame of this kind, also when the byte after the payload is not the
             // end byte; nothing is dequeued then.
-            if (length != FrameLength || GetFrameLength(queue) == 0 || queue.ElementAt(2 + PayloadLength) != Codec.Checksum.ByteMax)
+            if (length != FrameLength || GetFrameLength(queue) == 0 || queue.ElementAt(2 + PayloadLength) != Codec.Checksum.FrameEnd)
             {
                 return null;
             }
@@ -33,8 +33,8 @@ namespace Graphics
         }
 
         public static readonly int PayloadLength = 8;
-        public static readonly int FrameLength = Codec.Checksum.IntFive + PayloadLength;
-        public byte[] data = new byte[8];
+        public static readonly int FrameLength = Codec.Checksum.FrameOverhead + PayloadLength;
+        public byte[] data = new byte[PayloadLength];
 
         public object Clone()
         {

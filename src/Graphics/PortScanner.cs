@@ -63,12 +63,12 @@ namespace Graphics
                     for( int i = 0; i < count && frame == null; i++ )
                     {
                         // wait for a frame start
-                        if( buffer.Count == 0 && chunk[i] != Checksum.ByteMaxLessOne )
+                        if( buffer.Count == 0 && chunk[i] != Checksum.FrameStart )
                         {
                             continue;
                         }
                         buffer.Enqueue( chunk[i] );
-                        if( trailing < 0 && chunk[i] == Checksum.ByteMax )
+                        if( trailing < 0 && chunk[i] == Checksum.FrameEnd )
                         {
                             trailing = 2;
                         }
@@ -81,7 +81,7 @@ namespace Graphics
                     }
                 }
 
-                port.Write( new byte[] { Checksum.ByteFiftyOne }, 0, 1 );
+                port.Write( new byte[] { Checksum.StopCommand }, 0, 1 );
             }
             catch( Exception )
             {

@@ -26,7 +26,7 @@ namespace Presentation
         public static TextFrame Decode(Queue<byte> queue, int length)
         {
             // Length must cover at least the fixed 5 bytes and must already be in the queue.
-            if (length < Codec.Checksum.IntFive || length > queue.Count)
+            if (length < Codec.Checksum.FrameOverhead || length > queue.Count)
             {
                 throw new PresentationCodecException("Invalid text frame length: " + length);
             }
@@ -34,7 +34,7 @@ namespace Presentation
             queue.Dequeue();
             frame.Type(Codec.ByteConverter<Protocol.Frame.FrameType>.FromByte(queue.Dequeue()));
             // For example, length 12 gives 7 text bytes.
-            int textLength = length - Codec.Checksum.IntFive;
+            int textLength = length - Codec.Checksum.FrameOverhead;
             byte[] textBytes = new byte[textLength];
             for (int i = 0; i < textLength; i++)
             {

@@ -46,7 +46,7 @@ namespace Protocol
 		public static Frame Parse( Queue<byte> frame )
 		{
             // A buffer that does not start with the start byte is refused without consuming it.
-            if( frame.Peek() != Checksum.ByteMaxLessOne )
+            if( frame.Peek() != Checksum.FrameStart )
             {
                 return null;
             }
@@ -96,12 +96,12 @@ namespace Protocol
         /// <returns>If the frame is complete returns its total length, otherwise 0.</returns>
         public static int GetFrameLength(Queue<byte> frame)
         {
-            if( frame.Count < Checksum.IntFive )
+            if( frame.Count < Checksum.FrameOverhead )
             {
                 return 0;
             }
 
-            if( frame.Peek() != Checksum.ByteMaxLessOne )
+            if( frame.Peek() != Checksum.FrameStart )
             {
                 throw new CodecException("CheckFrameStructure() input does not start with frame START");
             }
@@ -114,7 +114,7 @@ namespace Protocol
             int data_size = 0;
             // The XOR checksum starts from 85 rather than 0, so a frame made only of zero bytes
             // does not pass.
-            byte checksum = 85;
+            byte checksum = Checksum.ChecksumSeed;
             bool packet_complete = false;
 
             while( !packet_complete )
@@ -122,7 +122,7 @@ namespace Protocol
                 bool found_end = false;
                 while( it.MoveNext() )
                 {
-                    if( it.Current == Checksum.ByteMax )
+                    if( it.Current == Checksum.FrameEnd )
                     {
                         found_end = true;
                         break;
@@ -153,8 +153,8 @@ namespace Protocol
                 }
             }
 
-            // Total frame size: for example 3 counted bytes give 3 + IntFive.
-            return packet_complete ? data_size + Checksum.IntFive : 0;
+            // Total frame size: for example 3 counted bytes give 3 + FrameOverhead.
+            return packet_complete ? data_size + Checksum.FrameOverhead : 0;
         }
 		
 		public object Clone()
