@@ -33,7 +33,7 @@ namespace Chronoport.Tests
             Protocol.Frame frame = Protocol.Frame.Parse(queue);
 
             Assert.Equal(Protocol.Frame.FrameType.BeatRate, frame.Type());
-            Assert.Equal("+5.0 s/d", ((Presentation.TextFrame)frame).Text2);
+            Assert.Equal("+5.0 s/d", ((Presentation.TextFrame)frame).Text);
             Assert.Empty(queue);
         }
 

@@ -108,15 +108,15 @@ namespace Chronoport.Tests
                     kinds.Add(e.Data.Type());
                     if (e.Data.Type() == Protocol.Frame.FrameType.Text)
                     {
-                        log.Add(((Presentation.TextFrame)e.Data).Text2);
+                        log.Add(((Presentation.TextFrame)e.Data).Text);
                     }
                 }
             });
             connection.AddClosedHandler(delegate { closed = true; });
 
-            // A port that does not open would stop the run at Open2's message box.
+            // A port that does not open would stop the run at Open's message box.
             Assert.True(new Graphics.PortScanner().TestPort(PortName, 100));
-            connection.Open2();
+            connection.Open();
             for (int i = 0; i < 100 && kinds.Count < 9; i++)
             {
                 Thread.Sleep(50);
@@ -131,7 +131,7 @@ namespace Chronoport.Tests
 
             // Disposed while measuring: the threads stop and the port closes first.
             closed = false;
-            connection.Open2();
+            connection.Open();
             for (int i = 0; i < 100 && !connection.IsConnected(); i++)
             {
                 Thread.Sleep(50);
@@ -157,7 +157,7 @@ namespace Chronoport.Tests
             }
             Codec.SerialConnection connection = new Codec.SerialConnection();
             connection.PortName(cutPort);
-            connection.Open2();
+            connection.Open();
             Thread.Sleep(300);
 
             Thread closer = new Thread(connection.Close) { IsBackground = true };

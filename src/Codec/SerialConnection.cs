@@ -173,9 +173,9 @@ namespace Codec
         /// <summary>
         /// Opens the port and starts the reading and writing threads.
         /// </summary>
-        public void Open2()
+        public void Open()
         {
-            // A running read thread means Open2 already succeeded, so a second call does nothing.
+            // A running read thread means Open already succeeded, so a second call does nothing.
             if( readThread != null )
             {
                 return;

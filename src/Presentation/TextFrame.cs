@@ -11,7 +11,7 @@ namespace Presentation
     {
         string text;
 
-        public string Text2
+        public string Text
         {
             get
             {
@@ -44,7 +44,7 @@ namespace Presentation
             queue.Dequeue();
             queue.Dequeue();
             // Decoded with the system ANSI code page.
-            frame.Text2 = System.Text.Encoding.Default.GetString(textBytes);
+            frame.Text = System.Text.Encoding.Default.GetString(textBytes);
             return frame;
         }
 
