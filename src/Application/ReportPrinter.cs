@@ -147,8 +147,8 @@ namespace Application
 		void initChronoportPanels()
 		{
 			// PANEL_SSH
-			rPANEL_SSH.X = (float)rPANEL_WID.X + spPrintDescent;
-			rPANEL_SSH.Y = (float)rPANEL_WID.Y + 2 * spPrintDescent;
+			rPANEL_SSH.X = rPANEL_WID.X + spPrintDescent;
+			rPANEL_SSH.Y = rPANEL_WID.Y + 2 * spPrintDescent;
 			rPANEL_SSH.Width = rPANEL_WID.Width - 2 * spPrintDescent;
 			// The graph and label panels are each 12 units tall, with 2 units between panels.
 			rPANEL_SSH.Height = 12 * spPrintDescent;

@@ -15,9 +15,7 @@ namespace Application
         public void DrawSamples(System.Drawing.Graphics graphics, RectangleF rect, SampleSet samples)
         {
             base.Draw(graphics, rect);
-            RectangleF area;
-            area = new RectangleF();
-            area = rect;
+            RectangleF area = rect;
             // Only TitleHeight is skipped here, not the computed title strip height. With
             // TitleHeight 0 the image starts at the top of the box.
             area.Y += this.TitleHeight;

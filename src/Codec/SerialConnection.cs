@@ -291,7 +291,6 @@ namespace Codec
         /// </summary>
         public void ReadLoop()
         {
-            DataReceivedEventArgs args = new DataReceivedEventArgs( null );
             Queue<byte> buffer = new Queue<byte>( 64 );
             Frame frame = null;
 
@@ -371,10 +370,9 @@ namespace Codec
 
                     if( dataReceived != null )
                     {
-                        // Handlers receive a shallow copy in args of its own, so a handler may keep
-                        // it, as MainForm does when it queues the frame for the GUI thread.
-                        args = new DataReceivedEventArgs( (Frame)frame.Clone() );
-                        dataReceived( this, args );
+                        // Handlers receive a shallow copy in event args of their own, so a handler
+                        // may keep it, as MainForm does when it queues the frame for the GUI thread.
+                        dataReceived( this, new DataReceivedEventArgs( (Frame)frame.Clone() ) );
                     }
                     frame = null;
                 }

@@ -726,34 +726,34 @@ namespace Forms {
        case global::Protocol.Frame.FrameType.BeatError:
          // Every frame type except Text and Graphics carries its value in a TextFrame. The value
          // is stored in the sample set first so it can be saved and restored by PopulateAppData.
-         global::Protocol.AppContext.Instance.Samples.BeatErrorValue = ((global::Presentation.TextFrame)(object)e.Data).Text;
+         global::Protocol.AppContext.Instance.Samples.BeatErrorValue = ((global::Presentation.TextFrame)e.Data).Text;
          SetTextSafe(textBoxBeatError, global::Protocol.AppContext.Instance.Samples.BeatErrorValue);
          break;
        case global::Protocol.Frame.FrameType.BeatNumber:
-         global::Protocol.AppContext.Instance.Samples.BeatNumberValue = ((global::Presentation.TextFrame)(object)e.Data).Text;
+         global::Protocol.AppContext.Instance.Samples.BeatNumberValue = ((global::Presentation.TextFrame)e.Data).Text;
          SetTextSafe(textBoxBeatNumber, global::Protocol.AppContext.Instance.Samples.BeatNumberValue);
          break;
        case global::Protocol.Frame.FrameType.Mode:
-         global::Protocol.AppContext.Instance.Samples.ModeValue = ((global::Presentation.TextFrame)(object)e.Data).Text;
+         global::Protocol.AppContext.Instance.Samples.ModeValue = ((global::Presentation.TextFrame)e.Data).Text;
          SetTextSafe(textBoxMode, global::Protocol.AppContext.Instance.Samples.ModeValue);
          break;
        case global::Protocol.Frame.FrameType.PeriodTime:
-         global::Protocol.AppContext.Instance.Samples.PeriodValue = ((global::Presentation.TextFrame)(object)e.Data).Text;
+         global::Protocol.AppContext.Instance.Samples.PeriodValue = ((global::Presentation.TextFrame)e.Data).Text;
          SetTextSafe(textBoxPeriod, global::Protocol.AppContext.Instance.Samples.PeriodValue);
          break;
        case global::Protocol.Frame.FrameType.SelectedBeatNumber:
-         global::Protocol.AppContext.Instance.Samples.SelectedBeatNumberValue = ((global::Presentation.TextFrame)(object)e.Data).Text;
+         global::Protocol.AppContext.Instance.Samples.SelectedBeatNumberValue = ((global::Presentation.TextFrame)e.Data).Text;
          SetTextSafe(textBoxSelectedBeatNumber, global::Protocol.AppContext.Instance.Samples.SelectedBeatNumberValue);
          break;
        case global::Protocol.Frame.FrameType.Text:
          ShowTextFrame(e.Data);
          break;
        case global::Protocol.Frame.FrameType.BeatRate:
-         global::Protocol.AppContext.Instance.Samples.BeatRateValue = ((global::Presentation.TextFrame)(object)e.Data).Text;
+         global::Protocol.AppContext.Instance.Samples.BeatRateValue = ((global::Presentation.TextFrame)e.Data).Text;
          SetTextSafe(textBoxBeatRate, global::Protocol.AppContext.Instance.Samples.BeatRateValue);
          break;
        case global::Protocol.Frame.FrameType.Progress:
-         global::Protocol.AppContext.Instance.Samples.ProgressValue = ((global::Presentation.TextFrame)(object)e.Data).Text;
+         global::Protocol.AppContext.Instance.Samples.ProgressValue = ((global::Presentation.TextFrame)e.Data).Text;
          SetTextSafe(textBoxProgress, global::Protocol.AppContext.Instance.Samples.ProgressValue);
          break;
        // Frame types not listed here are ignored.
@@ -764,7 +764,7 @@ namespace Forms {
    }
    
    private void ShowTextFrame(global::Protocol.Frame frame) {
-     global::Presentation.TextFrame textFrame = (global::Presentation.TextFrame)(object)frame;     
+     global::Presentation.TextFrame textFrame = (global::Presentation.TextFrame)frame;     
      AppendLog(textFrame.Text);
    }
    
@@ -791,7 +791,7 @@ namespace Forms {
    
    private void AddChronogramFrame(global::Protocol.Frame frame)
    {
-     global::Graphics.CloneableFrame chronogram = (global::Graphics.CloneableFrame)(object)frame;     
+     global::Graphics.CloneableFrame chronogram = (global::Graphics.CloneableFrame)frame;     
      // Each graphics frame adds one block. Then the panel refreshes, scrolls to the newest data
      // and repaints.
      global::Protocol.AppContext.Instance.Samples.AddBlock(new global::Codec.BitBlock(chronogram.data));

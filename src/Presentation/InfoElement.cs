@@ -25,8 +25,7 @@ namespace Presentation
             String selectedBeatNumberLabel = Utilities.Localizer.Translate("MainForm_Label_SelectedBeatNumber");
             String modeLabel = Utilities.Localizer.Translate("MainForm_Label_Mode");
             float lineHeight = this.Style.FontCluster2().GetHeight(graphics);
-            RectangleF labelRect;
-            labelRect = new RectangleF();
+            RectangleF labelRect = new RectangleF();
             labelRect.X = rect.X;
             labelRect.Width = (int)(rect.Width * 0.4f);
             labelRect.Height = (int)(lineHeight * 1.5f);

@@ -50,10 +50,7 @@ namespace Presentation
 
         public object ShallowCopy()
         {
-            TextFrame copy;
-            copy = (TextFrame)this.MemberwiseClone();
-
-            return copy;
+            return this.MemberwiseClone();
         }
     }
 }

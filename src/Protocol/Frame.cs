@@ -55,8 +55,6 @@ namespace Protocol
 
 			if( data_size == 0 )
 			{
-                // The result is discarded; this call has no effect on the queue.
-                GetFrameLength( frame );
 				return null;
 			}
 
@@ -66,9 +64,7 @@ namespace Protocol
             it.MoveNext();
             it.MoveNext();
 
-			int packet_type = it.Current;
-
-			FrameType t = ByteConverter<FrameType>.FromByte( (byte)packet_type );
+			FrameType t = ByteConverter<FrameType>.FromByte( it.Current );
 			
             switch( t )
 			{
