@@ -14,51 +14,51 @@ namespace Graphics
         #endregion
 
         #region private fields
-        private Font fcluster1;
-        private Font fcluster2;
-        private Font fexception;
-        private Font fmain;
+        private Font fregular;
+        private Font fbold;
+        private Font fitalic;
+        private Font fbolditalic;
         private Pen penbasic;
         private Brush brushbg;
         private Brush brushfg;
         #endregion
 
         #region properties
-        public Font FontCluster1()
+        public Font FontRegular()
         {
-            return fcluster1;
+            return fregular;
         }
-        private void FontCluster1( Font value )
+        private void FontRegular( Font value )
         {
-            fcluster1?.Dispose();
-            fcluster1 = value;
+            fregular?.Dispose();
+            fregular = value;
         }
-        public Font FontCluster2()
+        public Font FontBold()
         {
-            return fcluster2;
+            return fbold;
         }
-        private void FontCluster2( Font value )
+        private void FontBold( Font value )
         {
-            fcluster2?.Dispose();
-            fcluster2 = value;
+            fbold?.Dispose();
+            fbold = value;
         }
-        public Font FontException()
+        public Font FontItalic()
         { 
-            return fexception;
+            return fitalic;
         }
-        private void FontException( Font value )
+        private void FontItalic( Font value )
         { 
-            fexception?.Dispose();
-            fexception = value;
+            fitalic?.Dispose();
+            fitalic = value;
         }
-        public Font FontMain()
+        public Font FontBoldItalic()
         { 
-            return fmain;
+            return fbolditalic;
         }
-        private void FontMain( Font value )
+        private void FontBoldItalic( Font value )
         {
-            fmain?.Dispose();
-            fmain = value;
+            fbolditalic?.Dispose();
+            fbolditalic = value;
         }
         public Pen PenBasic()
         {
@@ -97,10 +97,10 @@ namespace Graphics
         {
             if (!this.disposed)
             {
-                (this.FontCluster1())?.Dispose();
-                (this.FontCluster2())?.Dispose();
-                (this.FontException())?.Dispose();
-                (this.FontMain())?.Dispose();
+                (this.FontRegular())?.Dispose();
+                (this.FontBold())?.Dispose();
+                (this.FontItalic())?.Dispose();
+                (this.FontBoldItalic())?.Dispose();
                 (this.PenBasic())?.Dispose();
                 (this.BrushBg())?.Dispose();
                 (this.BrushFg())?.Dispose();
@@ -121,7 +121,7 @@ namespace Graphics
         }
         public void SetRegularFont( string family, int size, FontStyle style )
         {
-            FontCluster1( new Font( family, size, style ) );
+            FontRegular( new Font( family, size, style ) );
         }
 
         public void SetBoldFont( string family, int size )
@@ -130,7 +130,7 @@ namespace Graphics
         }
         public void SetBoldFont( string family, int size, FontStyle style )
         {
-            FontCluster2( new Font( family, size, style ) );
+            FontBold( new Font( family, size, style ) );
         }
 
         public void SetItalicFont( string family, int size )
@@ -139,7 +139,7 @@ namespace Graphics
         }
         public void SetItalicFont( string family, int size, FontStyle style )
         {
-            FontException( new Font( family, size, style ) );
+            FontItalic( new Font( family, size, style ) );
         }
 
         public void SetBoldItalicFont( string family, int size )
@@ -148,7 +148,7 @@ namespace Graphics
         }
         public void SetBoldItalicFont( string family, int size, FontStyle style )
         {
-            FontMain( new Font( family, size, style ) );
+            FontBoldItalic( new Font( family, size, style ) );
         }
 
         public void SetPenWidth( float width )

@@ -22,7 +22,7 @@ namespace Graphics
 		{
 			base.Draw(gx, rcx);
 
-			float kf1 = Style.FontException().GetHeight(gx) * 1.2f;        // Font height
+			float kf1 = Style.FontItalic().GetHeight(gx) * 1.2f;        // Font height
 			
 			RectangleF rc = rcx;
 			rc.Y += base.TitleHeight;
@@ -53,7 +53,7 @@ namespace Graphics
                         P1 = P.Substring(offset);
                     }
 
-                    gx.DrawString(P1, Style.FontException(), Brushes.Black, rc);
+                    gx.DrawString(P1, Style.FontItalic(), Brushes.Black, rc);
                     rc.Y += rc.Height;
                     // Skips the two CRLF characters. When idx is -1 the loop ends, so this value
                     // is not used.
