@@ -591,13 +591,13 @@ namespace Forms {
    }
    
    private void PopulateLanguageMenu() {
-     global::Utilities.Localizer.TranslationList language = global::Utilities.Localizer.LoadLanguageList(global::Protocol.AppSettings.Instance.TextsPath);
+     global::Utilities.Localizer.TranslationList languages = global::Utilities.Localizer.LoadLanguageList(global::Protocol.AppSettings.Instance.TextsPath);
      
      global::Graphics.Pair<string, string> language_pair;
      // Each language becomes a menu item whose Tag holds the language key that SetLanguage loads.
      // Repeated calls would add the items again.
-     for(int i=0; i<language.Entries().Count; i++) {
-       language_pair = language.Entries()[i];
+     for(int i=0; i<languages.Entries().Count; i++) {
+       language_pair = languages.Entries()[i];
        TaggedMenuItem<string> language_menu_item = new TaggedMenuItem<string>();
        language_menu_item.Name = "MenuItem_Settings_Language_" + language_pair.Key();
        language_menu_item.Text = language_pair.Key();

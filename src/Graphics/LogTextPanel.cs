@@ -7,7 +7,7 @@ namespace Graphics
 	class LogTextPanel : Utilities.BoxElement
 	{
 
-		public LogTextPanel(string txt, GraphicsResources font) : base(txt, font) { }
+		public LogTextPanel(string title, GraphicsResources style) : base(title, style) { }
 
 		void drawGraphBackground(System.Drawing.Graphics gx, RectangleF rc)
 		{
@@ -18,21 +18,21 @@ namespace Graphics
 		/// Draws each log entry split at CRLF, one piece per row. Row height is 1.2 times the font
 		/// height, rounded.
 		/// </summary>
-		public void DrawText(System.Drawing.Graphics gx, RectangleF rcx, Application.SampleSet gk)
+		public void DrawText(System.Drawing.Graphics gx, RectangleF rcx, Application.SampleSet samples)
 		{
 			base.Draw(gx, rcx);
 
-			float kf1 = Style.FontItalic().GetHeight(gx) * 1.2f;        // Font height
+			float lineHeight = Style.FontItalic().GetHeight(gx) * 1.2f;        // Row height
 			
 			RectangleF rc = rcx;
 			rc.Y += base.TitleHeight;
-			rc.Height = (int)(kf1 + 0.5f);	
+			rc.Height = (int)(lineHeight + 0.5f);	
 			
 			int offset = 0;
 			int idx = 0;
 
 
-            foreach (string P in gk.LogLines)
+            foreach (string entry in samples.LogLines)
             {
 				offset = 0;
 				idx = 0;
@@ -40,20 +40,20 @@ namespace Graphics
                 // skipped as well.
                 while (idx != -1 && rc.Bottom < rcx.Bottom)
                 {
-                    idx = P.IndexOf("\r\n", offset);
+                    idx = entry.IndexOf("\r\n", offset);
 
-                    string P1;
+                    string line;
 
                     if (idx != -1)
                     {
-                        P1 = P.Substring(offset, idx - offset);
+                        line = entry.Substring(offset, idx - offset);
                     }
                     else
                     {
-                        P1 = P.Substring(offset);
+                        line = entry.Substring(offset);
                     }
 
-                    gx.DrawString(P1, Style.FontItalic(), Brushes.Black, rc);
+                    gx.DrawString(line, Style.FontItalic(), Brushes.Black, rc);
                     rc.Y += rc.Height;
                     // Skips the two CRLF characters. When idx is -1 the loop ends, so this value
                     // is not used.

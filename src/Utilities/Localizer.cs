@@ -17,7 +17,7 @@ namespace Utilities
     /// </summary>
     class Localizer
     {
-        static readonly Localizer currentLang = new Localizer();
+        static readonly Localizer instance = new Localizer();
         /// <summary>
         /// Ordered list of id/text pairs; unlike a dictionary it keeps document order and allows
         /// duplicate ids.
@@ -64,7 +64,7 @@ namespace Utilities
         #region properties
         public static Localizer Instance()
         {
-            return currentLang;
+            return instance;
         }
         public string Language()
         {
@@ -94,7 +94,7 @@ namespace Utilities
         {
             string value;
 
-            if( currentLang.Trads.TryGetValue( key, out value ) )
+            if( instance.Trads.TryGetValue( key, out value ) )
                 return value;
             else
                 return "#NOTRANS: " + key;
@@ -150,7 +150,7 @@ namespace Utilities
             // The old table is cleared and the language reset first, so a failed load leaves no
             // language selected rather than a mix of old and new entries.
             Trads.Clear();
-            // Language stays empty until the whole file has loaded; only line 198 sets it.
+            // Language stays empty until the whole file has loaded; only the method's end sets it.
             Language( "" );
         
             if( !File.Exists( file ) )
@@ -199,10 +199,10 @@ namespace Utilities
                             //
                             // store pair <ID,VALUE>
                             //
-                            XmlNode chil = child.SelectSingleNode(lang);
+                            XmlNode translation = child.SelectSingleNode(lang);
                             // An entry without an element for the requested language gives a null
                             // node and aborts the whole load through the catch below.
-                            string val = chil.InnerText;
+                            string val = translation.InnerText;
                             // Turns a literal double backslash followed by n in the XML text into
                             // a real newline; a single backslash-n is left as it is.
                             val = val.Replace( "\\\\n","\n" );
