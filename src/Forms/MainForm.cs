@@ -805,36 +805,36 @@ namespace Forms {
      
      // The footer is rebuilt with the current date and time right before every print action, so
      // each printout is stamped when it is made.
-     global::Protocol.AppContext.Instance.Analyzer.FooterText = string.Format(
+     global::Protocol.AppContext.Instance.Printer.FooterText = string.Format(
        global::Utilities.Localizer.Translate("Print_Footer"), 
        System.DateTime.Now.ToShortDateString(), 
        System.DateTime.Now.ToShortTimeString());
           
-     dialog.Document = global::Protocol.AppContext.Instance.Analyzer.Document;
+     dialog.Document = global::Protocol.AppContext.Instance.Printer.Document;
      dialog.ShowDialog();
    }
    
    private void MenuItemFilePrintPreview_Click(object sender, System.EventArgs e) {
      System.Windows.Forms.PrintPreviewDialog dialog = new System.Windows.Forms.PrintPreviewDialog();
 
-     global::Protocol.AppContext.Instance.Analyzer.FooterText = string.Format(
+     global::Protocol.AppContext.Instance.Printer.FooterText = string.Format(
        global::Utilities.Localizer.Translate("Print_Footer"), 
        System.DateTime.Now.ToShortDateString(), 
        System.DateTime.Now.ToShortTimeString());
 
-     dialog.Document = global::Protocol.AppContext.Instance.Analyzer.Document;
+     dialog.Document = global::Protocol.AppContext.Instance.Printer.Document;
      dialog.ShowDialog();
      dialog.Dispose();
    }
    
    private void MenuItemFilePrint_Click(object sender, System.EventArgs e) {
 
-     global::Protocol.AppContext.Instance.Analyzer.FooterText = string.Format(
+     global::Protocol.AppContext.Instance.Printer.FooterText = string.Format(
        global::Utilities.Localizer.Translate("Print_Footer"), 
        System.DateTime.Now.ToShortDateString(), 
        System.DateTime.Now.ToShortTimeString());
           
-     global::Protocol.AppContext.Instance.Analyzer.Document.Print();
+     global::Protocol.AppContext.Instance.Printer.Document.Print();
    }
    
    private void MenuItemFileOpen_Click(object sender, System.EventArgs e) {

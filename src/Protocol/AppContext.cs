@@ -19,7 +19,7 @@ namespace Protocol
         public Application.SampleSet Samples = new Application.SampleSet();
         public Codec.SerialConnection Engine = new Codec.SerialConnection();
         public Utilities.PortMonitor Monitor = new Utilities.PortMonitor();
-        public Application.ReportPrinter Analyzer = new Application.ReportPrinter();
+        public Application.ReportPrinter Printer = new Application.ReportPrinter();
         /// <summary>
         /// Declared after the instance fields; static initialisation happens before first access,
         /// so order does not matter here.
