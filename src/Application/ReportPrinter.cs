@@ -101,7 +101,7 @@ namespace Application
 			_PanelLog.DrawText(pe.Graphics, rPANEL_LOG, Protocol.AppContext.Instance.Samples);
 
 			// Sign
-			pe.Graphics.DrawString(FooterText, PrintDocFonts.FontRegular(), Brushes.Black, rPANEL_SIGN);
+			pe.Graphics.DrawString(FooterText, PrintDocFonts.RegularFont(), Brushes.Black, rPANEL_SIGN);
 
 		}
 

@@ -24,38 +24,38 @@ namespace Graphics
         #endregion
 
         #region properties
-        public Font FontRegular()
+        public Font RegularFont()
         {
             return fregular;
         }
-        private void FontRegular( Font value )
+        private void RegularFont( Font value )
         {
             fregular?.Dispose();
             fregular = value;
         }
-        public Font FontBold()
+        public Font BoldFont()
         {
             return fbold;
         }
-        private void FontBold( Font value )
+        private void BoldFont( Font value )
         {
             fbold?.Dispose();
             fbold = value;
         }
-        public Font FontItalic()
+        public Font ItalicFont()
         { 
             return fitalic;
         }
-        private void FontItalic( Font value )
+        private void ItalicFont( Font value )
         { 
             fitalic?.Dispose();
             fitalic = value;
         }
-        public Font FontBoldItalic()
+        public Font BoldItalicFont()
         { 
             return fbolditalic;
         }
-        private void FontBoldItalic( Font value )
+        private void BoldItalicFont( Font value )
         {
             fbolditalic?.Dispose();
             fbolditalic = value;
@@ -97,10 +97,10 @@ namespace Graphics
         {
             if (!this.disposed)
             {
-                (this.FontRegular())?.Dispose();
-                (this.FontBold())?.Dispose();
-                (this.FontItalic())?.Dispose();
-                (this.FontBoldItalic())?.Dispose();
+                (this.RegularFont())?.Dispose();
+                (this.BoldFont())?.Dispose();
+                (this.ItalicFont())?.Dispose();
+                (this.BoldItalicFont())?.Dispose();
                 (this.PenBasic())?.Dispose();
                 (this.BrushBg())?.Dispose();
                 (this.BrushFg())?.Dispose();
@@ -121,7 +121,7 @@ namespace Graphics
         }
         public void SetRegularFont( string family, int size, FontStyle style )
         {
-            FontRegular( new Font( family, size, style ) );
+            RegularFont( new Font( family, size, style ) );
         }
 
         public void SetBoldFont( string family, int size )
@@ -130,7 +130,7 @@ namespace Graphics
         }
         public void SetBoldFont( string family, int size, FontStyle style )
         {
-            FontBold( new Font( family, size, style ) );
+            BoldFont( new Font( family, size, style ) );
         }
 
         public void SetItalicFont( string family, int size )
@@ -139,7 +139,7 @@ namespace Graphics
         }
         public void SetItalicFont( string family, int size, FontStyle style )
         {
-            FontItalic( new Font( family, size, style ) );
+            ItalicFont( new Font( family, size, style ) );
         }
 
         public void SetBoldItalicFont( string family, int size )
@@ -148,7 +148,7 @@ namespace Graphics
         }
         public void SetBoldItalicFont( string family, int size, FontStyle style )
         {
-            FontBoldItalic( new Font( family, size, style ) );
+            BoldItalicFont( new Font( family, size, style ) );
         }
 
         public void SetPenWidth( float width )

@@ -22,7 +22,7 @@ namespace Graphics
 		{
 			base.Draw(gx, rcx);
 
-			float lineHeight = Style.FontItalic().GetHeight(gx) * 1.2f;        // Row height
+			float lineHeight = Style.ItalicFont().GetHeight(gx) * 1.2f;        // Row height
 			
 			RectangleF rc = rcx;
 			rc.Y += base.TitleHeight;
@@ -53,7 +53,7 @@ namespace Graphics
                         line = entry.Substring(offset);
                     }
 
-                    gx.DrawString(line, Style.FontItalic(), Brushes.Black, rc);
+                    gx.DrawString(line, Style.ItalicFont(), Brushes.Black, rc);
                     rc.Y += rc.Height;
                     // Skips the two CRLF characters. When idx is -1 the loop ends, so this value
                     // is not used.

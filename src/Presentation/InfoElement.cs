@@ -24,7 +24,7 @@ namespace Presentation
             String beatNumberLabel = Utilities.Localizer.Translate("MainForm_Label_BeatNumber");
             String selectedBeatNumberLabel = Utilities.Localizer.Translate("MainForm_Label_SelectedBeatNumber");
             String modeLabel = Utilities.Localizer.Translate("MainForm_Label_Mode");
-            float lineHeight = this.Style.FontBold().GetHeight(graphics);
+            float lineHeight = this.Style.BoldFont().GetHeight(graphics);
             RectangleF labelRect = new RectangleF();
             labelRect.X = rect.X;
             labelRect.Width = (int)(rect.Width * 0.4f);
@@ -77,9 +77,9 @@ namespace Presentation
                 // row % 4 starts the right column back at the top; rows are 1.5 line heights tall,
                 // truncated.
                 labelRect.Y = rect.Y + this.TitleHeight + (int)((row % 4) * labelRect.Height);
-                graphics.DrawString(label, this.Style.FontBold(), System.Drawing.Brushes.Black, labelRect, format);
+                graphics.DrawString(label, this.Style.BoldFont(), System.Drawing.Brushes.Black, labelRect, format);
                 labelRect.X += rect.Width / 4;
-                graphics.DrawString(value, this.Style.FontBold(), System.Drawing.Brushes.Black, labelRect, format);
+                graphics.DrawString(value, this.Style.BoldFont(), System.Drawing.Brushes.Black, labelRect, format);
             }
             format.Dispose();
         }

@@ -94,7 +94,7 @@ namespace Utilities
             RectangleF titleRect = this.Bounds;
             // Title height is 1.2 times the bold-italic line height, truncated; for example, a
             // 15.0 line height gives 18.
-            titleRect.Height = (int)(Style.FontBoldItalic().GetHeight(graphics) * 1.2f);
+            titleRect.Height = (int)(Style.BoldItalicFont().GetHeight(graphics) * 1.2f);
             if (titleRect.Height < this.TitleHeight)
             {
                 titleRect.Height = this.TitleHeight;
@@ -104,7 +104,7 @@ namespace Utilities
             StringFormat format = new StringFormat();
             format.Alignment = StringAlignment.Center;
             format.LineAlignment = StringAlignment.Center;
-            graphics.DrawString(this.Title, Style.FontBoldItalic(), this.Style.BrushBg(), titleRect, format);
+            graphics.DrawString(this.Title, Style.BoldItalicFont(), this.Style.BrushBg(), titleRect, format);
             // cleanup
             format.Dispose();
             graphics.SetClip(oldClip);
